@@ -109,7 +109,7 @@ namespace id.go.torlator.fenlerio.khebat.Helper
                 // The placeholder is matched case-sensitively and as a whole word.
                 document.Replace("${NOMORSURAT}", nomorSurat, true, true);
 
-                using (var stream = new FileStream(copyFile, FileMode.OpenOrCreate, FileAccess.Write))
+                using (var stream = new FileStream(copyFile, FileMode.Create, FileAccess.Write))
                     document.Save(stream, Syncfusion.DocIO.FormatType.Docx);
                 document.Dispose();
 
