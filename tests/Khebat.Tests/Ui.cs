@@ -49,7 +49,7 @@ namespace Khebat.Tests
 
         private void AnswerDialogs()
         {
-            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Assembly == typeof(Form).Assembly).ToList())
+            foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().IsNested && f.GetType().Assembly == typeof(Form).Assembly).ToList())
             {
                 var text = Private(form, "msgbox_text");
                 if (text != null)
@@ -86,6 +86,12 @@ namespace Khebat.Tests
                 Thread.Sleep(10);
             }
             Assert.True(cond(), "timed out");
+        }
+
+        /// <summary>Waits, inside a dialog's own message loop, until cond holds (20 s at most).</summary>
+        protected static async Task Until(Func<bool> cond)
+        {
+            for (var i = 0; i < 400 && !cond(); i++) await Task.Delay(50);
         }
 
         protected static T Run<T>(Task<T> task)
