@@ -35,6 +35,15 @@ namespace Khebat.Tests
             return path;
         }
 
+        /// <summary>A .docx of these paragraphs; "|" splits a paragraph into runs, as Word does.</summary>
+        public static string MakeDocx(string path, params string[] paragraphs)
+        {
+            using (var d = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
+                d.AddMainDocumentPart().Document = new Document(new Body(paragraphs.Select(p =>
+                    new Paragraph(p.Split('|').Select(r => new Run(new Text(r) { Space = SpaceProcessingModeValues.Preserve }))))));
+            return path;
+        }
+
         // The page's text and its QR images decoded.
         private static (string Text, string[] Qr)[] Read(string pdf)
         {
@@ -63,11 +72,7 @@ namespace Khebat.Tests
         [Fact]
         public void DocxGetsTheNumberEvenWhenWordSplitItAndNoQrWithFlag0()
         {
-            var docx = Path.Combine(_dir, "a.docx");
-            using (var d = WordprocessingDocument.Create(docx, WordprocessingDocumentType.Document))
-                d.AddMainDocumentPart().Document = new Document(new Body(
-                    new Paragraph(new Run(new Text("Nomor: ${NOMOR") { Space = SpaceProcessingModeValues.Preserve }), new Run(new Text("SURAT}"))),
-                    new Paragraph(new Run(new Text(Tag)))));
+            var docx = MakeDocx(Path.Combine(_dir, "a.docx"), "Nomor: ${NOMOR|SUR|AT}", Tag);
             // A part that saving drops makes the saved copy shorter than the original.
             using (var zip = ZipFile.Open(docx, ZipArchiveMode.Update))
             using (var pad = zip.CreateEntry("pad.bin").Open())

@@ -62,7 +62,7 @@ namespace Khebat.Tests
                 {
                     var all = Controls(form).ToList();
                     all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = SaveAs;
-                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                    all.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
                     SaveAs = null;
                 }
                 else form.DialogResult = DialogResult.Cancel;
@@ -113,6 +113,13 @@ namespace Khebat.Tests
             };
             timer.Start();
         }
+
+        /// <summary>Raises a control's On{name} (Click, ItemActivate...), as the user's action does.</summary>
+        protected static void Raise(Control control, string name) =>
+            control.GetType().GetMethod("On" + name, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(EventArgs) }, null)
+                .Invoke(control, new object[] { EventArgs.Empty });
+
+        protected static T Field<T>(object o, string name) => (T)Private(o, name);
 
         /// <summary>A mouse click on a grid row, as the user selects it.</summary>
         protected static void ClickRow(Control grid, int row)
