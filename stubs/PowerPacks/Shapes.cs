@@ -44,6 +44,7 @@ namespace Microsoft.VisualBasic.PowerPacks
         {
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer, true);
             BackColor = Color.Transparent;
+            Dock = DockStyle.Fill;
         }
 
         public ShapeCollection Shapes { get; } = new ShapeCollection();

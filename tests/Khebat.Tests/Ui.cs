@@ -94,6 +94,8 @@ namespace Khebat.Tests
             for (var i = 0; i < 400 && !cond(); i++) await Task.Delay(50);
         }
 
+        protected static void Run(Task task) => Wait(() => task.IsCompleted);
+
         protected static T Run<T>(Task<T> task)
         {
             Wait(() => task.IsCompleted);
