@@ -110,6 +110,7 @@ namespace id.go.torlator.fenlerio.khebat
             }
 
             _gridDisposisi.DataSource = dt;
+            _gridDisposisi.AutoResizeColumns();
             foreach (var hidden in new[] { "disposisi_id", "pengajuan_id", "user_id" })
                 if (_gridDisposisi.Columns.Contains(hidden)) _gridDisposisi.Columns[hidden].Visible = false;
             _gridDisposisi.Visible = _buttonProses.Visible = dt.Rows.Count > 0;

@@ -15,7 +15,7 @@ namespace Microsoft.VisualBasic.PowerPacks
         public Color BorderColor { get; set; } = Color.Black;
         public Point Location { get; set; }
         public Size Size { get; set; }
-        internal abstract void Draw(Graphics g);
+        internal abstract void Draw(Graphics g, Rectangle rect);
     }
 
     public class RectangleShape : Shape
@@ -23,9 +23,8 @@ namespace Microsoft.VisualBasic.PowerPacks
         public Color FillColor { get; set; } = Color.Transparent;
         public FillStyle FillStyle { get; set; }
 
-        internal override void Draw(Graphics g)
+        internal override void Draw(Graphics g, Rectangle rect)
         {
-            var rect = new Rectangle(Location, Size);
             if (FillStyle == FillStyle.Solid)
                 using (var brush = new SolidBrush(FillColor))
                     g.FillRectangle(brush, rect);
@@ -47,13 +46,35 @@ namespace Microsoft.VisualBasic.PowerPacks
             Dock = DockStyle.Fill;
         }
 
+        private Size _designSize;
+
         public ShapeCollection Shapes { get; } = new ShapeCollection();
+
+        // The first size is the one the shapes were placed in; anchored shapes follow later sizes.
+        protected override void OnResize(System.EventArgs e)
+        {
+            base.OnResize(e);
+            if (_designSize.IsEmpty) _designSize = Size;
+            Invalidate();
+        }
 
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            int dw = Width - _designSize.Width, dh = Height - _designSize.Height;
             foreach (var shape in Shapes)
-                shape.Draw(e.Graphics);
+            {
+                var rect = new Rectangle(shape.Location, shape.Size);
+                if ((shape.Anchor & AnchorStyles.Right) != 0)
+                {
+                    if ((shape.Anchor & AnchorStyles.Left) != 0) rect.Width += dw; else rect.X += dw;
+                }
+                if ((shape.Anchor & AnchorStyles.Bottom) != 0)
+                {
+                    if ((shape.Anchor & AnchorStyles.Top) != 0) rect.Height += dh; else rect.Y += dh;
+                }
+                shape.Draw(e.Graphics, rect);
+            }
         }
     }
 }
