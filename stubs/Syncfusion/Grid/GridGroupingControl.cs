@@ -268,9 +268,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         internal Record(DataGridViewRow row) => _row = row;
 
         /// <summary>The record's value by field name, hidden fields included.</summary>
-        public object GetValue(string fieldName) => _row.DataBoundItem is DataRowView drv
-            ? drv[fieldName]
-            : _row.Cells[fieldName].Value;
+        public object GetValue(string fieldName) => ((DataRowView)_row.DataBoundItem)[fieldName];
     }
 
     public class GridColumnDescriptorCollection
