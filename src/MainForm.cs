@@ -120,7 +120,7 @@ namespace id.go.torlator.fenlerio.khebat
         private void OpenPengajuan()
         {
             if (!(_gridDisposisi.CurrentRow?.DataBoundItem is DataRowView row)) return;
-            var form = new ProsesPengajuan
+            using var form = new ProsesPengajuan
             {
                 IdDisposisi = (int)row["disposisi_id"],
                 IdPengajuan = (int)row["pengajuan_id"],

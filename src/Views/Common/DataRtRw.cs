@@ -60,7 +60,7 @@ namespace id.go.torlator.fenlerio.khebat.Views.Common
 
         private void ButtonTambah_Click(object sender, EventArgs e)
         {
-            InputRtRw inputForm = new InputRtRw();
+            using InputRtRw inputForm = new InputRtRw();
             inputForm.ShowDialog(this);
             // The grid is reloaded only when the input form reports a save.
             if (inputForm.IsDataSaved)

@@ -143,7 +143,7 @@ public sealed class ProsesPengajuan : Form
 
     private void PictureIdentitas_Click(object sender, EventArgs e)
     {
-        var viewLampiran = new DaftarLampiran()
+        using var viewLampiran = new DaftarLampiran()
         {
             JenisLampiran = "2",
             IdData = this.IdPengajuan,
@@ -155,7 +155,7 @@ public sealed class ProsesPengajuan : Form
 
     private void PictureLampiran_Click(object sender, EventArgs e)
     {
-        var viewLampiran = new DaftarLampiran()
+        using var viewLampiran = new DaftarLampiran()
         {
             JenisLampiran = "1",
             IdData = this.IdPengajuan,
@@ -174,7 +174,7 @@ public sealed class ProsesPengajuan : Form
     {
         // The avatar is whatever photo InitData has loaded by now. It is null if the download has
         // not finished or failed.
-        var viewChat = new ChatPengajuan
+        using var viewChat = new ChatPengajuan
         {
             IdPengajuan = this.IdPengajuan,
             Perihal = this.JenisLayanan,
