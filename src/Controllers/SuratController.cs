@@ -197,9 +197,8 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                             cmd.Parameters.AddWithValue("@p_share_flg", isShare);
                             cmd.Parameters.AddWithValue("@p_ket", ket);
 
-                            // The procedure returns the template id. It is converted to Int16, so
-                            // an id above 32767 throws and the save is reported as failed.
-                            var templateId = Convert.ToInt16(cmd.ExecuteScalar());
+                            // The procedure returns the template id.
+                            var templateId = Convert.ToInt32(cmd.ExecuteScalar());
 
                             // A returned id of zero is treated as a failed save.
                             if (templateId == 0) throw new Exception("Gagal simpan data template surat");
@@ -671,10 +670,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                     _notifHelper.MsgBoxWarning("Gagal simpan Surat Pengajuan.");
                     return false;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
-                    // Exceptions here return false without a log entry or message; only the
-                    // finally block's re-enable still runs.
+                    DebugHelper.ErrorLog("PENGAJUAN", "SuratController", MethodBase.GetCurrentMethod()?.Name, e, true, null, true);
                     return false;
                 }
                 finally

@@ -130,6 +130,7 @@ namespace id.go.torlator.fenlerio.khebat.Helper
                 // The PDF is saved and closed before stamping because WriteQrPdf reopens it from
                 // disk.
                 pdf.Close(true);
+                document.Dispose();
 
                 if (QrFlg == "1")
                     await WriteQrPdf(idTemplate, qrText, pdfDestFile);
@@ -272,6 +273,8 @@ namespace id.go.torlator.fenlerio.khebat.Helper
 
                 loadedDocument.Save(pdfFile);
                 loadedDocument.Close(true);
+                scaledImg.Dispose();
+                bcodeImage.Dispose();
             }
             catch (Exception ex)
             {

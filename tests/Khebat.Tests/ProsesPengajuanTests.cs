@@ -135,6 +135,15 @@ namespace Khebat.Tests
         }
 
         [Fact]
+        public void WithoutAPhotoTheTemplatesStillFill()
+        {
+            _form = new ProsesPengajuan { IdPemohon = 6 };
+            _form.Show();
+            Wait(() => Get<ComboBox>("ComboFormatSurat").Items.Count == 2);
+            Assert.Null(Get<PictureBox>("PictureProfil").Image);
+        }
+
+        [Fact]
         public void TheCounterShowsTheCharactersLeft()
         {
             Open();

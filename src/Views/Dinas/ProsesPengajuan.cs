@@ -120,10 +120,11 @@ public sealed class ProsesPengajuan : Form
                 this.LabelAlamat.Text = this.AlamatPemohon;
                 this.LabelJenis.Text = this.JenisLayanan;
 
+                // The templates come first, so an applicant without a photo can still be processed.
+                await _controller.FillComboTemplate(this.ComboFormatSurat, this);
+
                 var profil = await new InfoRest().DownloadFotoPemohon(this.IdPemohon);
                 this.PictureProfil.Image = (Image)new ImageConverter().ConvertFrom(profil);
-
-                await new SuratController().FillComboTemplate(this.ComboFormatSurat, this);
                 return;
             }
             catch (Exception ex)
