@@ -15,11 +15,11 @@ namespace Khebat.Tests
         private readonly string _dir = NewFolder();
         private ProsesPengajuan _form;
 
-        private ProsesPengajuan Open()
+        private ProsesPengajuan Open(int idPemohon = 4)
         {
             _form = new ProsesPengajuan
             {
-                IdDisposisi = 1, IdPengajuan = 1, IdPemohon = 4, JenisLayanan = "Surat Keterangan Domisili",
+                IdDisposisi = 1, IdPengajuan = 1, IdPemohon = idPemohon, JenisLayanan = "Surat Keterangan Domisili",
                 NamaPemohon = "Dewi Lestari", NikPemohon = "3507016608920004", NoTelp = "081234500004",
                 AlamatPemohon = "Jl. Mawar 12", KetPengajuan = "Untuk keperluan pendaftaran sekolah anak."
             };
@@ -137,9 +137,7 @@ namespace Khebat.Tests
         [Fact]
         public void WithoutAPhotoTheTemplatesStillFill()
         {
-            _form = new ProsesPengajuan { IdPemohon = 6 };
-            _form.Show();
-            Wait(() => Get<ComboBox>("ComboFormatSurat").Items.Count == 2);
+            Open(6);
             Assert.Null(Get<PictureBox>("PictureProfil").Image);
         }
 
