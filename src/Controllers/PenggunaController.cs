@@ -270,16 +270,12 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         // Columns are read by position, so the procedure's select order must stay
                         // as NIK, name, email, phone, RT, RW, kelurahan, kecamatan, then the
                         // integer id at index 8. GetString throws on a NULL column, which lands in
-                        // the catch and shows the lookup-failed message.
-                        PdNik = reader.GetString(0);
-                        PdNama = reader.GetString(1);
-                        PdEmail = reader.GetString(2);
-                        PdNoTelp = reader.GetString(3);
-                        PdRt = reader.GetString(4);
-                        PdRw = reader.GetString(5);
-                        PdKelurahan = reader.GetString(6);
-                        PdKecamatan = reader.GetString(7);
-                        PdId = reader.GetInt32(8);
+                        // the catch and shows the lookup-failed message. All columns are read
+                        // before any property is set, so a failed read leaves them as they were.
+                        (PdNik, PdNama, PdEmail, PdNoTelp, PdRt, PdRw, PdKelurahan, PdKecamatan, PdId) =
+                            (reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3),
+                             reader.GetString(4), reader.GetString(5), reader.GetString(6), reader.GetString(7),
+                             reader.GetInt32(8));
                         return true;
                     }
                 }
