@@ -84,8 +84,7 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                                 var dsCombo = new List<ComboBoxHelper>();
                                 while (await reader.ReadAsync())
                                 {
-                                    var coboData = new ComboBoxHelper(reader[0].ToString(), reader[1].ToString());
-                                    dsCombo.Add(coboData);
+                                    dsCombo.Add(new ComboBoxHelper(reader[0].ToString(), reader[1].ToString()));
                                 }
 
                                 // Each item's first column becomes Value and its second becomes
@@ -358,7 +357,7 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                                         // The item text is the first column prefixed with "#". Tag
                                         // holds the second column, kept as the value attached to
                                         // the item.
-                                        var dt = new ListViewItem
+                                        var item = new ListViewItem
                                         {
                                             Text = $@"#{reader.GetString(0)}",
                                             Tag = reader.GetString(1)
@@ -369,28 +368,28 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                                         switch (reader.GetString(2).ToLower())
                                         {
                                             case "pdf":
-                                                dt.ImageIndex = 0;
+                                                item.ImageIndex = 0;
                                                 break;
 
                                             case "xls":
                                             case "xlsx":
-                                                dt.ImageIndex = 1;
+                                                item.ImageIndex = 1;
                                                 break;
 
                                             case "doc":
                                             case "docx":
-                                                dt.ImageIndex = 2;
+                                                item.ImageIndex = 2;
                                                 break;
 
                                             case "bmp":
                                             case "png":
                                             case "jpg":
                                             case "jpeg":
-                                                dt.ImageIndex = 3;
+                                                item.ImageIndex = 3;
                                                 break;
                                         }
 
-                                        listView.Items.Add(dt);
+                                        listView.Items.Add(item);
                                     }
                                 }
 
@@ -494,7 +493,7 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                                     listView.Refresh();
                                     while (reader.Read())
                                     {
-                                        var dt = new ListViewItem
+                                        var item = new ListViewItem
                                         {
                                             Text = reader.GetString(0),
                                             Tag = reader.GetString(2)
@@ -503,28 +502,28 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                                         switch (reader.GetString(3).ToLower())
                                         {
                                             case "pdf":
-                                                dt.ImageIndex = 0;
+                                                item.ImageIndex = 0;
                                                 break;
 
                                             case "xls":
                                             case "xlsx":
-                                                dt.ImageIndex = 1;
+                                                item.ImageIndex = 1;
                                                 break;
 
                                             case "doc":
                                             case "docx":
-                                                dt.ImageIndex = 2;
+                                                item.ImageIndex = 2;
                                                 break;
 
                                             case "bmp":
                                             case "png":
                                             case "jpg":
                                             case "jpeg":
-                                                dt.ImageIndex = 3;
+                                                item.ImageIndex = 3;
                                                 break;
                                         }
 
-                                        listView.Items.Add(dt);
+                                        listView.Items.Add(item);
                                     }
                                 }
 
