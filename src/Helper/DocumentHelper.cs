@@ -260,16 +260,16 @@ namespace id.go.torlator.fenlerio.khebat.Helper
 
                 //Resize image and convert to pdfImage
                 var scaledImg =  new ImageHelper().ScaleImage(bcodeImage, QrSize, QrSize, true);
-                var xbitmap = new Syncfusion.Pdf.Graphics.PdfBitmap(scaledImg);
+                var qrBitmap = new Syncfusion.Pdf.Graphics.PdfBitmap(scaledImg);
 
-                int screenHeight = (int)(pdfPage.Graphics.ClientSize.Height);
+                int pageHeight = (int)pdfPage.Graphics.ClientSize.Height;
                 // Page origin is top-left, so the offset is turned into a bottom margin: height
                 // 842, image 100, QrY 50 gives y = 692, with the QR's lower edge 50 units above
                 // the bottom.
-                var y = screenHeight - scaledImg.Height - QrY;
+                var y = pageHeight - scaledImg.Height - QrY;
 
                 //Draw the image 
-                pdfGraphic.DrawImage(xbitmap, QrX, y, scaledImg.Width, scaledImg.Height);
+                pdfGraphic.DrawImage(qrBitmap, QrX, y, scaledImg.Width, scaledImg.Height);
 
                 loadedDocument.Save(pdfFile);
                 loadedDocument.Close(true);
