@@ -135,7 +135,7 @@ public sealed class ProsesPengajuan : Form
         }
     }
 
-    private void DisposisiLaporan_Load(object sender, EventArgs e)
+    private void ProsesPengajuan_Load(object sender, EventArgs e)
     {
         // InitData is async void, so Load returns before the photo and template list arrive.
         this.InitData();
@@ -260,9 +260,7 @@ public sealed class ProsesPengajuan : Form
     {
         if (TextPesan.Text.Length <= 0)
         {
-            // Must match TextPesan.MaxLength (3500) set in InitializeComponent. Otherwise the
-            // counter jumps when the last character is deleted.
-            this.LabelCount.Text = "3500";
+            this.LabelCount.Text = TextPesan.MaxLength.ToString();
             return;
         }
         // Remaining characters, e.g. 3500 - 120 typed = 3380.
@@ -814,7 +812,7 @@ public sealed class ProsesPengajuan : Form
         this.Name = "ProsesPengajuan";
         this.StartPosition = FormStartPosition.CenterParent;
         this.Text = "Proses Pengajuan";
-        this.Load += new EventHandler(this.DisposisiLaporan_Load);
+        this.Load += new EventHandler(this.ProsesPengajuan_Load);
         ((ISupportInitialize)this.gradientPanel1).EndInit();
         this.gradientPanel1.ResumeLayout(false);
         ((ISupportInitialize)this.gradientPanel2).EndInit();
