@@ -82,9 +82,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         return;
                     }
                 }
-                catch (Exception s)
+                catch (Exception ex)
                 {
-                    DebugHelper.ErrorLog("FILL COMBO PEGAWAI", nameof(PenggunaController), MethodBase.GetCurrentMethod()?.Name, s);
+                    DebugHelper.ErrorLog("FILL COMBO PEGAWAI", nameof(PenggunaController), MethodBase.GetCurrentMethod()?.Name, ex);
                     return;
                 }
             }
@@ -141,9 +141,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         }
                         return;
                     }
-                    catch (Exception s)
+                    catch (Exception ex)
                     {
-                        DebugHelper.ErrorLog("DATA PEGAWAI", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, s);
+                        DebugHelper.ErrorLog("DATA PEGAWAI", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, ex);
                         return;
                     }
                 }
@@ -180,9 +180,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         DebugHelper.EventLog("DATA PEGAWAI", "SUCCESS", $"[TAMBAH] ID: #{idUser}, Nama: '{logNama}'");
                         return true;
                     }
-                    catch (Exception s)
+                    catch (Exception ex)
                     {
-                        DebugHelper.ErrorLog("DATA PEGAWAI", nameof(PenggunaController), MethodBase.GetCurrentMethod()?.Name, s);
+                        DebugHelper.ErrorLog("DATA PEGAWAI", nameof(PenggunaController), MethodBase.GetCurrentMethod()?.Name, ex);
                         return false;
                     }
                 }
@@ -228,9 +228,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         }
                         return;
                     }
-                    catch (Exception s)
+                    catch (Exception ex)
                     {
-                        DebugHelper.ErrorLog("DATA PEJABAT", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, s);
+                        DebugHelper.ErrorLog("DATA PEJABAT", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, ex);
                         return;
                     }
                 }
@@ -279,10 +279,10 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         return true;
                     }
                 }
-                catch (Exception s)
+                catch (Exception ex)
                 {
                     _notifHelper.MsgBoxWarning("Gagal cari NIK Penduduk.", "");
-                    DebugHelper.ErrorLog("DATA PEJABAT", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, s);
+                    DebugHelper.ErrorLog("DATA PEJABAT", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, ex);
                     return false;
                 }
             }
@@ -323,9 +323,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         DebugHelper.EventLog("DATA PEJABAT", "SUCCESS", $"[TAMBAH] ID: #{idPenduduk}, Nama: '{logNama}'");
                         return true;
                     }
-                    catch (Exception s)
+                    catch (Exception ex)
                     {
-                        DebugHelper.ErrorLog("DATA PEJABAT", nameof(PenggunaController), MethodBase.GetCurrentMethod()?.Name, s);
+                        DebugHelper.ErrorLog("DATA PEJABAT", nameof(PenggunaController), MethodBase.GetCurrentMethod()?.Name, ex);
                         return false;
                     }
                 }
@@ -375,9 +375,9 @@ namespace id.go.torlator.fenlerio.khebat.Controllers
                         }
                         return;
                     }
-                    catch (Exception s)
+                    catch (Exception ex)
                     {
-                        DebugHelper.ErrorLog("DATA PENDUDUK", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, s);
+                        DebugHelper.ErrorLog("DATA PENDUDUK", "PegawaiController", MethodBase.GetCurrentMethod()?.Name, ex);
                         return;
                     }
                     finally
